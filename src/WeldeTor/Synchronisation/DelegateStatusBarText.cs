@@ -1,0 +1,7 @@
+using System;
+
+namespace WeldeTor.Synchronisation
+{
+    // Delegate used for controls who do not belong to the thread
+    public delegate void DelegateStatusBarText(string s);
+}
