@@ -43,7 +43,7 @@ namespace MiveDor.Base
             string newFilenameMask = "report {0}.xml";
 
             // replace / by - for creation of valid long file name
-            string filename = string.Format(newFilenameMask, DateTime.Now.ToString(DumpForm.pcCulture.DateTimeFormat.ShortDatePattern));
+            string filename = string.Format(newFilenameMask, DateTime.Now.ToString(BLShared.CurrentCulture.DateTimeFormat.ShortDatePattern));
             // Short date patterns that use slashes would otherwise produce extra path segments.
             // For example "03/07/2012" becomes "report 03-07-2012.xml".
             filename = filename.Replace('/', '-');

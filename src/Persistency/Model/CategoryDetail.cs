@@ -2,8 +2,6 @@ using System;
 using System.Data.SQLite;
 using System.Windows.Forms;
 
-using MiveDor.BL;
-using Persistency.Controller;
 
 namespace Persistency.Model
 {

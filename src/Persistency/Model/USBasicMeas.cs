@@ -3,8 +3,6 @@ using System.Data.SQLite;
 using System.Globalization;
 using System.Windows.Forms;
 
-using MiveDor.BL;
-using Persistency.Controller;
 
 
 namespace Persistency.Model

@@ -1,10 +1,3 @@
-using Common.Data;
-using Common.Logging;
-using WeldeTor.Garralia270;
-using WeldeTor.Model.InSync_XmlPlacholders;
-using WeldeTor.Utils.Conversion;
-using WeldeTor.Model.XmlStruct;
-using Common.Extensions;
 
 namespace WeldeTor.Synchronisation
 {

@@ -6,7 +6,6 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
 using SingletonLogger.Logger;
-using Dart.PowerTCP.Ftp;
 using WeldeTor.Synchronisation;
 using MiveDor.Base_Classes.XML;
 using MiveDor.Tools;

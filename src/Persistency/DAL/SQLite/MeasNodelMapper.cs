@@ -499,7 +499,7 @@ namespace Persistency.DAL.SQLite
                     node.p_order);
                 // The new row's id comes back through id. It must be set on the node before the
                 // detail is built, because the detail is keyed by that id.
-                m_sqliteDAL.ExecuteNonQuery(sql, true, out id);
+                m_sqliteDAL.ExecuteNonQuery(sql, true, ref id);
                 node.p_id = id;
 
                 var detail = new CategoryDetail { p_nodeId = node.p_id, p_softId = node.p_softId };

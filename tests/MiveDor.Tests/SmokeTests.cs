@@ -1,0 +1,13 @@
+using Xunit;
+
+namespace MiveDor.Tests
+{
+    public class SmokeTests
+    {
+        [Fact]
+        public void Builds()
+        {
+            Assert.NotNull(typeof(MiveDor.GARRALIA270MiveDor));
+        }
+    }
+}
