@@ -196,7 +196,7 @@ namespace MiveDor
                         tn.p_key = n.m_nodeKey;
                         tn.p_order = n.m_order;
                         tn.p_parentId = n.m_parentId;
-                        tn.p_name = n.m_name;
+                        tn.p_id = n.m_id;
                         PersistenceFacade.GetInstance.Set(tn);
                     }
                 }
@@ -272,6 +272,14 @@ namespace MiveDor
         {
             try
             {
+                // Import has no instrument serial, so the report goes to the "Unknown" folder.
+                // Nothing is read when the user declines to overwrite and cancels the dialog.
+                FileWriter fileWriter = new FileWriter();
+                if (!fileWriter.CreateReportFile(null))
+                {
+                    return;
+                }
+
                 // The header declares ISO-8859-1 and links dump.xsl, so a viewer can render the
                 // dump with that stylesheet placed next to it.
                 string xmlFormatDump = "<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?>\r\n";
@@ -297,7 +305,6 @@ namespace MiveDor
 
                 // The dump is written, shown and then the writer is terminated. Terminate comes
                 // last so the view happens before the writer is released.
-                FileWriter fileWriter = new FileWriter();
                 fileWriter.DumpMsg(xmlFormatDump);
                 fileWriter.ViewDump();
                 fileWriter.Terminate();

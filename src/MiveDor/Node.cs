@@ -100,15 +100,18 @@ namespace MiveDor
                         else
                         {
                             parent = null;
-                            // -1 marks a failed pick. If no pick succeeds, the parent and level
-                            // keep their previous values.
-                            m_id = -1;
                         }
                     }
                     if (parent != null)
                     {
                         m_parentId = parent.m_id;
                         m_level = parent.m_level + 1;
+                    }
+                    else
+                    {
+                        // -1 marks a node that found no parent at all; its parent and level keep
+                        // their previous values.
+                        m_id = -1;
                     }
                 }
                 // The level chooses the name prefix. Any level outside 1 to 5 falls back to

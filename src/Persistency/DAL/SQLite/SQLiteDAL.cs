@@ -309,6 +309,52 @@ namespace Persistency.DAL.SQLite
             }
             return sqlDataReader;
         }
+
+        /// <summary>
+        /// Runs a statement whose values are bound as parameters (e.g. "... VALUES (@name)"); the
+        /// connection stays open until CloseDataBase.
+        /// </summary>
+        public void ExecuteNonQuery(string qry, params SQLiteParameter[] parameters)
+        {
+            try
+            {
+                CreateCommand(qry, parameters).ExecuteNonQuery();
+            }
+            catch (Exception ex)
+            {
+                throw new Exception(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Reads with values bound as parameters; the caller must close the returned reader.
+        /// </summary>
+        public SQLiteDataReader ExecuteReader(string qry, params SQLiteParameter[] parameters)
+        {
+            try
+            {
+                return CreateCommand(qry, parameters).ExecuteReader();
+            }
+            catch (Exception ex)
+            {
+                throw new Exception(ex.Message);
+            }
+        }
+        #endregion
+
+        #region Private methods
+
+        private SQLiteCommand CreateCommand(string qry, SQLiteParameter[] parameters)
+        {
+            if (m_sqlite_conn == null || m_sqlite_conn.State == ConnectionState.Closed)
+            {
+                OpenDataBase();
+            }
+            SQLiteCommand sqlCmd = m_sqlite_conn.CreateCommand();
+            sqlCmd.CommandText = qry;
+            sqlCmd.Parameters.AddRange(parameters);
+            return sqlCmd;
+        }
         #endregion
    }
 }
