@@ -12,5 +12,29 @@ namespace MiveDor.Properties {
                 return defaultInstance;
             }
         }
+
+        /// <summary>
+        /// Address of the update server that frmUpdate asks for newer device software.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8270/garralia270/update")]
+        public string UpdateServerUrl {
+            get {
+                return ((string)(this["UpdateServerUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// FTP server (host[:port]) of frmUpdate's Ctrl+T download test.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("ftp.firmware-host.example")]
+        public string FtpTestServer {
+            get {
+                return ((string)(this["FtpTestServer"]));
+            }
+        }
     }
 }

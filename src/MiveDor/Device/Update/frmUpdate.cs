@@ -578,7 +578,7 @@ namespace MiveDor.Device.Update
 
                 //Setup FTP
                 this.ftp = new FtpConnection(new DelegateUpdateProgressBar(this.UpdateProgressBar), new DelegateSetupProgressBar(this.SetupProgressBar));
-                this.ftp.SetupFTPParameters("ftp.firmware-host.example", "FTP_USERNAME", "FTP_PASSWORD");
+                this.ftp.SetupFTPParameters(Properties.Settings.Default.FtpTestServer, "FTP_USERNAME", "FTP_PASSWORD");
 
                 Log.Instance.LogMsg(string.Format("using timeout {0}ms", this.ftp.p_Timeout), Log.Level.Verbose);
                 Log.Instance.LogMsg(string.Format("downloading file {0} path {1}.", filename, remotePath), Log.Level.Verbose);
