@@ -8,6 +8,7 @@ serves the releases folder. A release is the one file in RELEASES/<kind>/<versio
 
   /usr/bin/python3 stubs/update_server.py --port 8270 --releases stubs/releases \
       --ftp-server 127.0.0.1:2121 --ftp-user FTP_USERNAME --ftp-password FTP_PASSWORD [--message TEXT]
+  /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 2121 -u FTP_USERNAME -P FTP_PASSWORD -d stubs/releases
 """
 import argparse
 import os

@@ -31,7 +31,7 @@ namespace MiveDor.Tests
             Write("kernel/2.6.32/uImage", "new kernel");
             Write("GARRALIA270Firmware/Issue4/garralia270app.r728", new string('x', 50000));
             string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/update_server.py"));
-            m_Ftp = Start(string.Format("-m pyftpdlib -p {0} -u FTP_USERNAME -P FTP_PASSWORD -d \"{1}\"", FtpPort, Releases), FtpPort);
+            m_Ftp = Start(string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -u FTP_USERNAME -P FTP_PASSWORD -d \"{1}\"", FtpPort, Releases), FtpPort);
             m_Web = Start(string.Format("\"{0}\" --port {1} --releases \"{2}\" --ftp-server 127.0.0.1:{3} --ftp-user FTP_USERNAME --ftp-password FTP_PASSWORD --message \"Service notice\"",
                 script, m_WebPort, Releases, FtpPort), m_WebPort);
             Properties.Settings.Default["UpdateServerUrl"] = "http://127.0.0.1:" + m_WebPort + "/garralia270/update";
