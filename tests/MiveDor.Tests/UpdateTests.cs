@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -8,6 +10,7 @@ using System.Threading;
 using System.Windows.Forms;
 using MiveDor.Base_Classes.XML;
 using MiveDor.Device.Update;
+using WeldeTor.Synchronisation;
 using Xunit;
 
 namespace MiveDor.Tests
@@ -79,21 +82,28 @@ namespace MiveDor.Tests
         }
     }
 
-    public class UpdateTests : IClassFixture<UpdateServers>
+    public class UpdateTests : IClassFixture<UpdateServers>, IClassFixture<DeviceFixture>
     {
         private readonly UpdateServers m_Servers;
+        private readonly DeviceFixture m_Device;
 
-        public UpdateTests(UpdateServers servers)
+        public UpdateTests(UpdateServers servers, DeviceFixture device)
         {
             m_Servers = servers;
+            m_Device = device;
+        }
+
+        private static void WriteDeviceInfo(string file, string firmware, string fpga, string kernel)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, string.Format("<GARRALIA270AppInfo><Device><SerialNumber>G270-7</SerialNumber>" +
+                "<FirmwareVersion>{0}</FirmwareVersion><FpgaVersion>{1}</FpgaVersion><KernelVersion>{2}</KernelVersion></Device></GARRALIA270AppInfo>",
+                firmware, fpga, kernel));
         }
 
         private static WebConnection AskUpdateServer(string firmware, string fpga, string kernel)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(XMLDeviceInfo.m_FileName));
-            File.WriteAllText(XMLDeviceInfo.m_FileName, string.Format("<GARRALIA270AppInfo><Device><SerialNumber>G270-7</SerialNumber>" +
-                "<FirmwareVersion>{0}</FirmwareVersion><FpgaVersion>{1}</FpgaVersion><KernelVersion>{2}</KernelVersion></Device></GARRALIA270AppInfo>",
-                firmware, fpga, kernel));
+            WriteDeviceInfo(XMLDeviceInfo.m_FileName, firmware, fpga, kernel);
             XMLDeviceInfo info = new XMLDeviceInfo();
             info.OpenDocument();
             info.LoadDeviceInfo();
@@ -128,6 +138,56 @@ namespace MiveDor.Tests
             Assert.Null(web.p_FirmwareFilename);
             Assert.Null(web.p_FpgaFilename);
             Assert.Null(web.p_KernelFilename);
+        }
+
+        /// <summary>
+        /// Clicks "Check for updates" in Custom mode at 127.0.0.1 for a device reporting the given
+        /// versions; a WinForms timer closes the message boxes. Returns their texts.
+        /// </summary>
+        private List<string> CheckForUpdates(string firmware, string fpga, string kernel)
+        {
+            WriteDeviceInfo(m_Device.DevicePath("/var/lock/garralia270appInfo.xml"), firmware, fpga, kernel);
+            List<string> messages = new List<string>();
+            using (frmUpdate form = new frmUpdate())
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                Control<RadioButton>(form, "btn_Custom").Checked = true;
+                Control<TextBox>(form, "txtIPAddress").Text = DeviceFixture.Host;
+                timer.Tick += delegate
+                {
+                    foreach (Form box in new List<Form>(Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm")))
+                    {
+                        messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                typeof(frmUpdate).GetMethod("btnCheckForUpdates_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+            }
+            return messages;
+        }
+
+        [Fact]
+        public void CheckForUpdates_InstallsNewerReleasesOnTheDevice_ThenFindsItUpToDate()
+        {
+            File.Delete(XMLDeviceConnection.m_FileName);
+            System.Resources.ResourceManager strings = new System.Resources.ResourceManager("MiveDor.Device.DeviceStrings", typeof(frmUpdate).Assembly);
+
+            Assert.Equal(new[] { strings.GetString("String45").Replace("\\n", "\n"), "Service notice" }, CheckForUpdates("1.4.0", "1.9", "2.6.31"));
+            Assert.Equal(File.ReadAllBytes(m_Servers.ReleaseFile("firmware/1.5.0/garralia270app.r750")), File.ReadAllBytes(m_Device.DevicePath("/sbin/garralia270app")));
+            Assert.Equal(File.ReadAllBytes(m_Servers.ReleaseFile("fpga/2.0/garralia270.bit")), File.ReadAllBytes(m_Device.DevicePath("/uboot/garralia270.bit")));
+            Assert.Equal(File.ReadAllBytes(m_Servers.ReleaseFile("kernel/2.6.32/uImage")), File.ReadAllBytes(m_Device.DevicePath("/uboot/uImage")));
+            // garralia270app runs again: stopping it succeeds.
+            TransferForm tf = new TransferForm(DeviceFixture.Host, false);
+            tf.AddProcess("garralia270app");
+            tf.ShowDialog();
+            Assert.True(tf.p_result);
+            using (frmUpdate next = new frmUpdate())
+            {
+                Assert.Equal(DeviceFixture.Host, Control<TextBox>(next, "txtIPAddress").Text);
+            }
+
+            Assert.Equal(new[] { strings.GetString("String16"), "Service notice" }, CheckForUpdates("1.5.0", "2.0", "2.6.32"));
         }
 
         [Fact]
