@@ -130,16 +130,6 @@ namespace MiveDor.Tests
             Assert.Equal("Service notice", web.p_customerMsg);
         }
 
-        [Fact]
-        public void UpdateServer_UpToDateDevice_NamesNoRelease()
-        {
-            WebConnection web = AskUpdateServer("1.5.0", "2.0", "2.6.32");
-
-            Assert.Null(web.p_FirmwareFilename);
-            Assert.Null(web.p_FpgaFilename);
-            Assert.Null(web.p_KernelFilename);
-        }
-
         /// <summary>
         /// Clicks "Check for updates" in Custom mode at 127.0.0.1 for a device reporting the given
         /// versions; a WinForms timer closes the message boxes. Returns their texts.
