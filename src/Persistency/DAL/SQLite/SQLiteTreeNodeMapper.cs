@@ -30,6 +30,11 @@ namespace Persistency.DAL.SQLite
         private SQLiteDAL m_sqliteDAL;
 
         /// <summary>
+        /// mapper of the measurement nodes, which owns the shared table.
+        /// </summary>
+        private MeasNodelMapper m_nodeTable;
+
+        /// <summary>
         /// database table name, shared with the measurement nodes.
         /// </summary>
         private string m_tableName = "tbl_mast_nodes";
@@ -41,11 +46,13 @@ namespace Persistency.DAL.SQLite
         public SQLiteTreeNodeMapper()
         {
             m_sqliteDAL = new SQLiteDAL();
+            m_nodeTable = new MeasNodelMapper();
         }
 
         public SQLiteTreeNodeMapper(string database)
         {
             m_sqliteDAL = new SQLiteDAL(database);
+            m_nodeTable = new MeasNodelMapper(database);
         }
 
         #endregion
@@ -172,64 +179,17 @@ namespace Persistency.DAL.SQLite
         }
 
         /// <summary>
-        /// drop & recreate db table; a failed drop is only logged as a warning.
+        /// drop & recreate the table shared with the measurement nodes, as their mapper does.
         /// </summary>
         public override void RecreateTable()
         {
-            try
-            {
-                DropTable();
-            }
-            catch (Exception e)
-            {
-                SingletonLogger.Logger.Log.Instance.LogMsg(e.Message, SingletonLogger.Logger.Log.Level.Warning);
-            }
-
-            try
-            {
-                CreateTable();
-            }
-            catch (Exception e)
-            {
-                SingletonLogger.Logger.Log.Instance.LogMsg(e.Message, SingletonLogger.Logger.Log.Level.Error);
-                throw e;
-            }
-        }
-
-        /// <summary>
-        /// Creates the table as MeasNodelMapper does.
-        /// </summary>
-        public void CreateTable()
-        {
-            string sql = null;
-            try
-            {
-                sql = String.Format("CREATE TABLE {0} (node_id INTEGER PRIMARY KEY AUTOINCREMENT, node_name varchar(50), node_parentid int, node_key int, node_order int);", m_tableName);
-                m_sqliteDAL.ExecuteNonQuery(sql, true);
-            }
-            catch (Exception e)
-            {
-                throw new Exception(String.Format("Exception during query {0}: {1}", sql, e.Message));
-            }
-        }
-
-        public void DropTable()
-        {
-            string sql = null;
-            try
-            {
-                sql = String.Format("DROP TABLE IF EXISTS {0};", m_tableName);
-                m_sqliteDAL.ExecuteNonQuery(sql, true);
-            }
-            catch (Exception e)
-            {
-                throw new Exception(String.Format("Exception during remove of table {0}: {1}", sql, e.Message));
-            }
+            m_nodeTable.RecreateTable();
         }
 
         public override void CloseDatabase()
         {
             m_sqliteDAL.CloseDataBase();
+            m_nodeTable.CloseDatabase();
         }
 
         #endregion
