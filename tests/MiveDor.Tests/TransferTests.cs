@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using WeldeTor.Synchronisation;
+using WeldeTor.Synchronisation.Base;
 using Xunit;
 
 namespace MiveDor.Tests
@@ -20,6 +22,7 @@ namespace MiveDor.Tests
         public const string Host = "127.0.0.1";
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "garralia270-" + Guid.NewGuid().ToString("N"));
         private readonly Process m_device;
+        private readonly List<string> m_printed = new List<string>();
 
         public DeviceFixture()
         {
@@ -30,7 +33,7 @@ namespace MiveDor.Tests
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
             m_device = Process.Start(psi);
-            m_device.OutputDataReceived += (s, e) => { };
+            m_device.OutputDataReceived += (s, e) => { lock (m_printed) m_printed.Add(e.Data); };
             m_device.BeginOutputReadLine();
             for (int i = 0; ; i++)
             {
@@ -50,6 +53,22 @@ namespace MiveDor.Tests
         public string DevicePath(string path)
         {
             return Path.Combine(Folder, path.TrimStart('/'));
+        }
+
+        /// <summary>
+        /// Waits up to five seconds for the stand-in to print the line.
+        /// </summary>
+        public bool Printed(string line)
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                lock (m_printed)
+                {
+                    if (m_printed.Contains(line)) return true;
+                }
+                Thread.Sleep(100);
+            }
+            return false;
         }
 
         public void Dispose()
@@ -196,6 +215,41 @@ namespace MiveDor.Tests
             Assert.False(Run(tf));
             ListBox messages = (ListBox)typeof(TransferForm).GetField("lst_ProcessInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tf);
             Assert.Contains(messages.Items.Cast<string>(), s => s.StartsWith("Could not connect to GARRALIA270"));
+        }
+
+        [Fact]
+        public void Cancel_DuringFirstTask_SkipsTheOthersAndFails()
+        {
+            PutOnDevice("/sbin/garralia270app.update", Content(3000));
+            TransferForm tf = new TransferForm(DeviceFixture.Host, false);
+            tf.AddCopyTask("/sbin/garralia270app.update", "/sbin/first");
+            tf.AddCopyTask("/sbin/garralia270app.update", "/sbin/second");
+            Label status = (Label)typeof(TransferForm).GetField("lbl_Status", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tf);
+            Button cancel = (Button)typeof(TransferForm).GetField("btn_Cancel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tf);
+            // The worker waits while the first task's message is shown, so the click lands during that task.
+            status.TextChanged += (s, e) => { if (status.Text.StartsWith("copy file")) cancel.PerformClick(); };
+
+            Assert.False(Run(tf));
+            Assert.True(File.Exists(m_device.DevicePath("/sbin/first")));
+            Assert.False(File.Exists(m_device.DevicePath("/sbin/second")));
+        }
+
+        [Fact]
+        public void EmptyBatch_Succeeds()
+        {
+            TransferForm tf = new TransferForm(DeviceFixture.Host, false);
+            new FileTransfer(new ManualResetEvent(false), new ManualResetEvent(false), tf, DeviceFixture.Host).Run();
+
+            Assert.True(tf.p_result);
+        }
+
+        [Fact]
+        public void SetTimeDate_SendsTheGivenTime()
+        {
+            FileTransfer transfer = new FileTransfer(new ManualResetEvent(false), new ManualResetEvent(false), new TransferForm(DeviceFixture.Host, false), DeviceFixture.Host);
+            transfer.SetTimeDate(new DateTime(2001, 2, 3, 4, 5, 6));
+
+            Assert.True(m_device.Printed("127.0.0.1 set time 2001-02-03 04:05:06"));
         }
     }
 }

@@ -163,13 +163,15 @@ namespace WeldeTor.Synchronisation.Base
                                 // open when the batch breaks.
                                 CloseConnection();
     
-                                // A zero timeout polls the stop event without blocking.
+                                // A zero timeout polls the stop event without blocking. A cancel
+                                // fails the batch, so the tasks after this one are skipped.
                                 if (m_EventStop.WaitOne(0, true))
                                 {
                                     ReportProcessInfo("User request to cancel transfer.");
+                                    m_form.p_result = false;
                                 }
 
-                                // File not found stop process
+                                // Cancel or file not found stop process
                                 if (!m_form.p_result)
                                 {
                                     // Leaves the retry loop with success still false; the check
@@ -217,9 +219,12 @@ namespace WeldeTor.Synchronisation.Base
             {
                 try
                 {
-                    // client holds the socket of the last attempt. After the earlier close
-                    // Connected is false, so only Close runs again.
-                    CloseConnection();
+                    // client holds the socket of the last attempt, or is null when no task ran.
+                    // After the earlier close Connected is false, so only Close runs again.
+                    if (client != null)
+                    {
+                        CloseConnection();
+                    }
                 }
                 catch (Exception e)
                 {
@@ -932,7 +937,7 @@ namespace WeldeTor.Synchronisation.Base
                 
                 int msgLen;
                 int bytecount;
-                m_tm.CreateSetTimeDateMessage(DateTime.Now, ref b_timeMsg, out msgLen);
+                m_tm.CreateSetTimeDateMessage(time, ref b_timeMsg, out msgLen);
                 client.Send(b_timeMsg, msgLen, SocketFlags.None);
 
                 try
