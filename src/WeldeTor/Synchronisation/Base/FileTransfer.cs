@@ -182,6 +182,9 @@ namespace WeldeTor.Synchronisation.Base
                             }
                             catch (Exception e)
                             {
+                                // The failed attempt's socket is closed before the next attempt
+                                // replaces it.
+                                CloseConnection();
                                 ReportProcessInfo("Socket error");
 
                                 // This prefix must stay identical to the message built in
@@ -487,14 +490,9 @@ namespace WeldeTor.Synchronisation.Base
             Stream strm= null;
             try
             {
-                // Any existing local file is removed before the device is contacted, so after a
-                // failed download the path holds a new file that may be empty or partial.
-                if (File.Exists(localFile))
-                {
-                    File.Delete(localFile);
-                }
-
-                strm = System.IO.File.Create(localFile);
+                // The data goes to a file beside the local file, which replaces the local file
+                // only after a complete download; a failed download leaves the local file as it was.
+                strm = System.IO.File.Create(localFile + ".part");
 
             }
             catch (Exception ex)
@@ -640,6 +638,8 @@ namespace WeldeTor.Synchronisation.Base
                     }
                 }
 
+                File.Delete(localFile);
+                File.Move(localFile + ".part", localFile);
                 errMsg = "received file successfully.";
                 ReportProcessInfo(errMsg);
             }
@@ -650,11 +650,12 @@ namespace WeldeTor.Synchronisation.Base
             finally
             {
                 // Closes again for paths that throw before the inner finally; a second Close on a
-                // FileStream is harmless.
+                // FileStream is harmless. A failed download's partial file is removed.
                 if (strm != null)
                 {
                     strm.Close();
                 }
+                File.Delete(localFile + ".part");
             }
         }
 
