@@ -163,13 +163,15 @@ namespace WeldeTor.Synchronisation.Base
                                 // open when the batch breaks.
                                 CloseConnection();
     
-                                // A zero timeout polls the stop event without blocking.
+                                // A zero timeout polls the stop event without blocking. A cancel
+                                // fails the batch, so the tasks after this one are skipped.
                                 if (m_EventStop.WaitOne(0, true))
                                 {
                                     ReportProcessInfo("User request to cancel transfer.");
+                                    m_form.p_result = false;
                                 }
 
-                                // File not found stop process
+                                // Cancel or file not found stop process
                                 if (!m_form.p_result)
                                 {
                                     // Leaves the retry loop with success still false; the check
@@ -180,6 +182,9 @@ namespace WeldeTor.Synchronisation.Base
                             }
                             catch (Exception e)
                             {
+                                // The failed attempt's socket is closed before the next attempt
+                                // replaces it.
+                                CloseConnection();
                                 ReportProcessInfo("Socket error");
 
                                 // This prefix must stay identical to the message built in
@@ -217,9 +222,12 @@ namespace WeldeTor.Synchronisation.Base
             {
                 try
                 {
-                    // client holds the socket of the last attempt. After the earlier close
-                    // Connected is false, so only Close runs again.
-                    CloseConnection();
+                    // client holds the socket of the last attempt, or is null when no task ran.
+                    // After the earlier close Connected is false, so only Close runs again.
+                    if (client != null)
+                    {
+                        CloseConnection();
+                    }
                 }
                 catch (Exception e)
                 {
@@ -482,14 +490,9 @@ namespace WeldeTor.Synchronisation.Base
             Stream strm= null;
             try
             {
-                // Any existing local file is removed before the device is contacted, so after a
-                // failed download the path holds a new file that may be empty or partial.
-                if (File.Exists(localFile))
-                {
-                    File.Delete(localFile);
-                }
-
-                strm = System.IO.File.Create(localFile);
+                // The data goes to a file beside the local file, which replaces the local file
+                // only after a complete download; a failed download leaves the local file as it was.
+                strm = System.IO.File.Create(localFile + ".part");
 
             }
             catch (Exception ex)
@@ -635,6 +638,8 @@ namespace WeldeTor.Synchronisation.Base
                     }
                 }
 
+                File.Delete(localFile);
+                File.Move(localFile + ".part", localFile);
                 errMsg = "received file successfully.";
                 ReportProcessInfo(errMsg);
             }
@@ -645,11 +650,12 @@ namespace WeldeTor.Synchronisation.Base
             finally
             {
                 // Closes again for paths that throw before the inner finally; a second Close on a
-                // FileStream is harmless.
+                // FileStream is harmless. A failed download's partial file is removed.
                 if (strm != null)
                 {
                     strm.Close();
                 }
+                File.Delete(localFile + ".part");
             }
         }
 
@@ -932,7 +938,7 @@ namespace WeldeTor.Synchronisation.Base
                 
                 int msgLen;
                 int bytecount;
-                m_tm.CreateSetTimeDateMessage(DateTime.Now, ref b_timeMsg, out msgLen);
+                m_tm.CreateSetTimeDateMessage(time, ref b_timeMsg, out msgLen);
                 client.Send(b_timeMsg, msgLen, SocketFlags.None);
 
                 try
