@@ -170,6 +170,10 @@ namespace MiveDor
                 if (File.Exists(fileDialog.FileName))
                     File.Delete(fileDialog.FileName);
             }
+            else
+            {
+                return;
+            }
 
             try
             {
@@ -229,6 +233,10 @@ namespace MiveDor
                         PersistenceFacade.GetInstance.Set(measurement);
                     }
                 }
+                // The database is written to static.db, which Import reads, and copied to the
+                // chosen file once it is closed.
+                PersistenceFacade.GetInstance.CloseDatabase();
+                File.Copy(Tools.BLShared._DataDumpFolder + "\\static.db", fileDialog.FileName);
             }
             catch (System.Exception exc)
             {
@@ -313,6 +321,10 @@ namespace MiveDor
             {
                 MessageBox.Show(exc.Message);
             }
+            finally
+            {
+                PersistenceFacade.GetInstance.CloseDatabase();
+            }
         }
 
         /// <summary>
@@ -322,11 +334,13 @@ namespace MiveDor
         /// <param name="e"></param>
         private void btn_Download_Click(object sender, EventArgs e)
         {   string databaseLocalPath = Tools.BLShared._DataDumpFolder + "\\static.db";
+            bool downloaded = false;
             try
             {
                 TransferForm tf = new TransferForm(txt_IPAddress.Text, false);
                 tf.AddDownloadFile(databaseLocalPath, "/home/static.db");
                 tf.ShowDialog();
+                downloaded = tf.p_result;
                 // ClearFiles runs only after the modal transfer dialog has closed.
                 tf.ClearFiles();
             }
@@ -336,8 +350,8 @@ namespace MiveDor
             }
             finally
             {
-                //Clean up
-                if (File.Exists(databaseLocalPath))
+                //Clean up after a failed download
+                if (!downloaded && File.Exists(databaseLocalPath))
                 {
                     File.Delete(databaseLocalPath);
                 }

@@ -31,10 +31,10 @@ namespace MiveDor.Tests
 
         /// <summary>
         /// Runs a handler of the window; a WinForms timer closes every other window it opens
-        /// (the modal SaveFileDialog, message boxes) from within their modal loop. Returns how
-        /// many it closed.
+        /// (the modal SaveFileDialog, message boxes) from within their modal loop, or saves the
+        /// SaveFileDialog as saveAs when that is given. Returns how many it closed or saved.
         /// </summary>
-        static int Click(Form form, string handler)
+        static int Click(Form form, string handler, string saveAs = null)
         {
             int closed = 0;
             using (var timer = new Timer { Interval = 300 })
@@ -43,7 +43,17 @@ namespace MiveDor.Tests
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
                     {
-                        f.Close();
+                        Button save = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Save");
+                        if (saveAs != null && save != null)
+                        {
+                            // Mono's dialog: the file name box is the plain ComboBox without items.
+                            f.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.Items.Count == 0).Text = saveAs;
+                            save.PerformClick();
+                        }
+                        else
+                        {
+                            f.Close();
+                        }
                         closed++;
                     }
                 };
@@ -123,12 +133,16 @@ namespace MiveDor.Tests
         }
 
         [Fact]
-        public void Export_StoresGeneratedNodesUnderTheirIdsAndTheMeasurements()
+        public void Export_StoresGeneratedNodesUnderTheirIdsAndTheMeasurements_CancelStoresNothing()
         {
+            string chosen = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
             using (var form = Generated())
             {
-                // The only window opened is the SaveFileDialog, which the timer cancels.
-                Assert.Equal(1, Click(form, "btn_Export_Click"));
+                // The only window opened is the SaveFileDialog, which is saved as the chosen file.
+                Assert.Equal(1, Click(form, "btn_Export_Click", chosen));
+                byte[] stored = File.ReadAllBytes(BLShared._DataDumpFolder + "\\static.db");
+                Assert.Equal(stored, File.ReadAllBytes(chosen));
+                File.Delete(chosen);
 
                 var nodes = Get<NodeTree>(form, "nodetree").p_list.Cast<Node>().ToList();
                 var expected = nodes.Select(n => string.Join("|", n.m_id, n.m_name, n.m_parentId, n.m_nodeKey)).OrderBy(s => s);
@@ -140,6 +154,11 @@ namespace MiveDor.Tests
                 Assert.Equal(meas.Select(m => string.Join("|", m.nodeId, m.rms, m.peak, m.sensitivity, m.softId, m.timestamp)).OrderBy(s => s),
                     Query("select * from tbl_tran_measur_usbasic", r => string.Join("|", r["node_id"], Convert.ToSingle(r["mes_rms"]),
                         Convert.ToSingle(r["mes_peak"]), r["mes_sensitivity"], r["mes_softid"], Convert.ToDateTime(r["mes_datetime"]))));
+
+                // A new tree, and Export cancelled in its dialog: the stored database stays as it was.
+                Assert.Equal(0, Click(form, "btn_Generate_Click"));
+                Assert.Equal(1, Click(form, "btn_Export_Click"));
+                Assert.Equal(stored, File.ReadAllBytes(BLShared._DataDumpFolder + "\\static.db"));
             }
         }
 
@@ -152,9 +171,11 @@ namespace MiveDor.Tests
             {
                 Directory.Delete(reports, true);
             }
+            string chosen = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
             using (var form = Generated())
             {
-                Assert.Equal(1, Click(form, "btn_Export_Click"));
+                Assert.Equal(1, Click(form, "btn_Export_Click", chosen));
+                File.Delete(chosen);
                 // No window opens: no overwrite question, no error message.
                 Assert.Equal(0, Click(form, "btn_Import_Click"));
 

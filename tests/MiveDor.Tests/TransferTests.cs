@@ -218,6 +218,24 @@ namespace MiveDor.Tests
         }
 
         [Fact]
+        public void MainWindowDownload_KeepsTheDeviceDatabase()
+        {
+            byte[] content = Content(20000);
+            PutOnDevice("/home/static.db", content);
+            // The program's start has made the data folder.
+            Directory.CreateDirectory(MiveDor.Tools.BLShared._DataDumpFolder);
+            using (GARRALIA270MiveDor form = new GARRALIA270MiveDor())
+            {
+                ((TextBox)typeof(GARRALIA270MiveDor).GetField("txt_IPAddress", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text = DeviceFixture.Host;
+                typeof(GARRALIA270MiveDor).GetMethod("btn_Download_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+            }
+            string local = MiveDor.Tools.BLShared._DataDumpFolder + "\\static.db";
+            Assert.Equal(content, File.ReadAllBytes(local));
+            // Later tests export a database of their own there.
+            File.Delete(local);
+        }
+
+        [Fact]
         public void Cancel_DuringFirstTask_SkipsTheOthersAndFails()
         {
             PutOnDevice("/sbin/garralia270app.update", Content(3000));
