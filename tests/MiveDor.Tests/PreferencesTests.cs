@@ -97,6 +97,34 @@ namespace MiveDor.Tests
         }
 
         [Fact]
+        public void SetUICultureKeepsTheConfiguredTimeFormatAndTakesAnyOtherLanguage()
+        {
+            MethodInfo read = typeof(BLShared).GetMethod("ReadeApplicationSettings", Private);
+            try
+            {
+                new XMLAppConfig().StoreApplicationParameters(new AppConfig { p_language = "French", p_timeFormat = "hh:mm tt", p_dateFormat = "yyyy/MM/dd", p_unit = "Metric" });
+                read.Invoke(null, null);
+                BLShared.SetUICulture();
+                Assert.Equal("hh:mm tt", BLShared.CurrentCulture.DateTimeFormat.ShortTimePattern);
+
+                // At start the thread's UI culture is the system's read-only one.
+                Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("de-DE");
+                new XMLAppConfig().StoreApplicationParameters(new AppConfig { p_language = "German", p_timeFormat = "HH:mm", p_dateFormat = "dd/MM/yyyy", p_unit = "Metric" });
+                read.Invoke(null, null);
+                BLShared.SetUICulture();
+                Assert.Equal("de-DE", BLShared.CurrentUICulture.Name);
+                Assert.Equal("dd/MM/yyyy", BLShared.CurrentCulture.DateTimeFormat.ShortDatePattern);
+            }
+            finally
+            {
+                // Later tests start from the default settings again.
+                File.Delete(m_file);
+                read.Invoke(null, null);
+                BLShared.SetUICulture();
+            }
+        }
+
+        [Fact]
         public void AddRegistryEntryNeedsExcelAndWritesTheMenuEntry()
         {
             string menuKey = @"Software\Microsoft\Internet Explorer\MenuExt\Export to Microsoft Excel";

@@ -40,8 +40,8 @@ namespace MiveDor.Tools
 			get
 			{
 				// Derives the short time pattern from the long pattern by dropping seconds, e.g.
-				// "HH:mm:ss" becomes "HH:mm". This overrides the configured p_timeFormat set in
-				// SetUICulture. pcCulture must be set before this getter is read.
+				// "HH:mm:ss" becomes "HH:mm", unless it is the one SetUICulture configured.
+				// pcCulture must be set before this getter is read.
 				if (pcCulture.DateTimeFormat.ShortTimePattern != ShortTimePattern)
 				{
 					ShortTimePattern = pcCulture.DateTimeFormat.LongTimePattern.Replace(":ss", "");
@@ -73,10 +73,9 @@ namespace MiveDor.Tools
 					break;
 
 				default:
-					// For an unknown language the thread's own UI culture object is modified
-					// below. That object may be read-only, and then setting its patterns throws
-					// InvalidOperationException.
-					newCulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+					// For an unknown language a copy of the thread's UI culture is used, since
+					// the thread's own object may be read-only.
+					newCulture = (CultureInfo)System.Threading.Thread.CurrentThread.CurrentUICulture.Clone();
 					break;
 			}
 			#endregion
@@ -85,6 +84,7 @@ namespace MiveDor.Tools
 			//Custom format for Windows Form.
 			newCulture.DateTimeFormat.ShortDatePattern = ApplicationConfiguration.p_dateFormat;
 			newCulture.DateTimeFormat.ShortTimePattern = ApplicationConfiguration.p_timeFormat;
+			ShortTimePattern = ApplicationConfiguration.p_timeFormat;
 			#endregion
 
 			//Affectation
@@ -137,8 +137,8 @@ namespace MiveDor.Tools
 			}
 		}
 		/// <summary>
-		/// This starts empty, so the first CurrentCulture read always rewrites the short time
-		/// pattern.
+		/// The configured short time pattern; it starts empty, so before SetUICulture the first
+		/// CurrentCulture read rewrites the short time pattern.
 		/// </summary>
 		static string ShortTimePattern = string.Empty;
 		#endregion
