@@ -241,20 +241,20 @@ namespace MiveDor.XML
         }
 
         /// <summary>
-        /// This sets the inner XML of the root element itself, replacing all of its content;
-        /// elementName is used only when the root is missing.
+        /// Sets the inner XML of the root's child elementName, which is created when missing.
         /// </summary>
         protected void WriteElement(string elementName, string value)
         {
             try
             {
                 XmlElement xmlRoot = m_xmlDoc.DocumentElement;
-                XmlNode element = m_xmlDoc.SelectSingleNode(m_rootElement);
+                XmlNode element = m_xmlDoc.SelectSingleNode(m_rootElement + "/" + elementName);
 
                 if (element == null)    //if the subelement doesn't exist, create it
                 {
                     XmlElement newNode = m_xmlDoc.CreateElement(elementName);
                     xmlRoot.InsertAfter(newNode, xmlRoot.LastChild);
+                    element = newNode;
                 }
 
                 element.InnerXml = value;

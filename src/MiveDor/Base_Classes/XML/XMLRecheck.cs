@@ -40,7 +40,7 @@ namespace MiveDor.Base_Classes.XML
         public XMLRecheck()
         { }
         /// <summary>
-        /// Keeps the default root name; writes fail when the file's root differs from
+        /// Keeps the default root name; WriteSubElement fails when the file's root differs from
         /// m_rootElement.
         /// </summary>
         public XMLRecheck(string filename)
@@ -229,15 +229,15 @@ namespace MiveDor.Base_Classes.XML
             try
             {
                 XmlElement rootNode = m_xmlDoc.DocumentElement;
-                XmlNode targetNode = m_xmlDoc.SelectSingleNode(m_rootElement);
+                // The element is a direct child of the root, as ReadElement reads it.
+                XmlNode targetNode = m_xmlDoc.SelectSingleNode(m_rootElement + "/" + elementName);
                 if (targetNode == null)
                 {
                     XmlElement newElem = m_xmlDoc.CreateElement(elementName);
                     rootNode.InsertAfter(newElem, rootNode.LastChild);
+                    targetNode = newElem;
                 }
                
-                // targetNode is the root element, so value replaces all of the root's content, not
-                // a single child.
                 targetNode.InnerXml = value;
 
                 m_xmlDoc.Save(m_configFileName);
