@@ -328,6 +328,10 @@ namespace MiveDor
                 {
                     return null;
                 }
+                finally
+                {
+                    excelVersion.Close();
+                }
             }
         }
         #endregion

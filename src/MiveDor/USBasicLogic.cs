@@ -30,11 +30,10 @@ namespace MiveDor
                 }
                 catch (Exception)
                 {
-                    
+                    // A node whose Generate call threw is left out; the count in actual shows it.
+                    continue;
                 }
                 
-                // bNode is never null at this point, so a node whose Generate call threw is still
-                // added to the list; only the counter in actual reflects the failure.
                 if (bNode != null)
                 {
                     m_nodeList.Add(bNode);
@@ -59,12 +58,8 @@ namespace MiveDor
 
             for (int n = 0; n < nrOfMeas; n++)
             {
-                // Next returns a value from 0 to count-1. Values above 1 are lowered by one, so
-                // the last node is never picked when there are three or more, and index 1 is
-                // picked twice as often.
+                // Next returns a value from 0 to count-1, so every node can be picked.
                 int randomNode = randomizer.Next(q.Count());
-                if (randomNode > 1)
-                    randomNode--;
                 Node node = q.ElementAt(randomNode);
 
                 USBasicMeasurement bMeas = new USBasicMeasurement();

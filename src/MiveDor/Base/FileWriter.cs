@@ -56,6 +56,7 @@ namespace MiveDor.Base
             else
             {
                 m_SubFolderName = instrumentSerial.ToString();
+                m_InstrumentSerial = m_SubFolderName;
             }
 
             // Create Folder before the FullFileName is generated.

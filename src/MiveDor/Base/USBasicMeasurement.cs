@@ -30,6 +30,8 @@ namespace MiveDor.Base
         {
             bool rmsIspeakBig = true;
             flag = false;
+            rms = 0;
+            peak = 0;
             while (rmsIspeakBig)
             {
                 // Next(800) gives 0..799, so each candidate is 0.0 to 79.9 in steps of 0.1.

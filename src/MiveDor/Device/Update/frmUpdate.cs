@@ -204,8 +204,8 @@ namespace MiveDor.Device.Update
 							int i = 1;
 							foreach (string ipPart in ipParts)
 							{
-								byte ipTest = Convert.ToByte(ipPart);
-								if (ipTest >= 255)
+								int ipTest = Convert.ToInt32(ipPart);
+								if (ipTest < 0 || ipTest > 255)
 									throw new Exception(string.Format(_ResManager.GetString("String3", BLShared.CurrentUICulture).Replace("\\n", "\n"), i));
 								i++;
 							}
