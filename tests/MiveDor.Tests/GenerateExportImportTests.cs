@@ -11,6 +11,7 @@ using System.Xml;
 using MiveDor.Base;
 using MiveDor.Tools;
 using Persistency.DAL;
+using Persistency.DAL.SQLite;
 using Persistency.Model;
 using Xunit;
 
@@ -236,6 +237,22 @@ namespace MiveDor.Tests
             Assert.Contains("RpmMeas", Assert.ThrowsAny<Exception>(() => facade.Get(new RpmMeas { p_nodeId = 7 }, RpmMeas.className)).Message);
             Assert.Throws<NotImplementedException>(() => facade.Get(new USBasicMeas { p_nodeId = 7 }, new object(), USBasicMeas.className));
             facade.CloseDatabase();
+        }
+
+        [Fact]
+        public void MeasNodeGet_LoadsTheExportedReadingsOfEachNode()
+        {
+            using (var form = Generated())
+            {
+                Assert.Equal(1, Click(form, "btn_Export_Click"));
+                var meas = Get<USBasicLogic>(form, "usLogic").p_meas_list.Cast<USBasicMeasurement>().ToList();
+                PersistenceFacade.GetInstance.LazynessLevel = 2;
+                var nodes = PersistenceFacade.GetInstance.Get(MeasNodelMapper.className).Cast<SQLiteMeasNode>().ToList();
+                PersistenceFacade.GetInstance.CloseDatabase();
+                Assert.Equal(5, nodes.Count);
+                Assert.Equal(30, nodes.Sum(n => n.p_usBasicList.Count));
+                Assert.All(nodes, n => Assert.Equal(meas.Count(m => m.nodeId == n.p_id), n.p_usBasicList.Count));
+            }
         }
     }
 }

@@ -124,7 +124,7 @@ namespace Persistency.DAL.SQLite
                             case "0x020F":
                             case "0x0210":
                                 var ultraSonicBasicMeas = new USBasicMeas { p_nodeId = node.p_id };
-                                PersistenceFacade.GetInstance.Get(ultraSonicBasicMeas, USBasicMeas.className);
+                                node.p_usBasicList.AddRange(PersistenceFacade.GetInstance.Get(ultraSonicBasicMeas, USBasicMeas.className).OfType<USBasicMeas>());
                                 break;
                             case "0x0301":
                             case "0x0302":
@@ -142,18 +142,18 @@ namespace Persistency.DAL.SQLite
                             case "0x030F":
                             case "0x0310":
                                 var ultraSonicExtendedMeas = new USExtendedMeas { p_nodeId = node.p_id };
-                                PersistenceFacade.GetInstance.Get(ultraSonicExtendedMeas, USExtendedMeas.className);
+                                node.p_usExtendedList.AddRange(PersistenceFacade.GetInstance.Get(ultraSonicExtendedMeas, USExtendedMeas.className).OfType<USExtendedMeas>());
                                 break;
                             case "0x0801":
                             case "0x0802":
                                 var rpm = new RpmMeas { p_nodeId = node.p_id };
-                                PersistenceFacade.GetInstance.Get(rpm, RpmMeas.className);
+                                node.p_RpmList.AddRange(PersistenceFacade.GetInstance.Get(rpm, RpmMeas.className).OfType<RpmMeas>());
                                 break;
                             case "0x0901":
                             case "0x0902":
                             case "0x0903":
                                 var temp = new TemperatureMeas { p_nodeId = node.p_id };
-                                PersistenceFacade.GetInstance.Get(temp, TemperatureMeas.className);
+                                node.p_TempList.AddRange(PersistenceFacade.GetInstance.Get(temp, TemperatureMeas.className).OfType<TemperatureMeas>());
                                 break;
                             case "0x0A01":
                             case "0x0A02":
@@ -161,7 +161,7 @@ namespace Persistency.DAL.SQLite
                             case "0x0A04":
                             case "0x0A05":
                                 var mfl = new MFLMeas { p_nodeId = node.p_id };
-                                PersistenceFacade.GetInstance.Get(mfl, MFLMeas.className);
+                                node.p_MFLList.AddRange(PersistenceFacade.GetInstance.Get(mfl, MFLMeas.className).OfType<MFLMeas>());
                                 break;
                         }
                     }
