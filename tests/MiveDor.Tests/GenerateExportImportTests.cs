@@ -239,6 +239,18 @@ namespace MiveDor.Tests
             facade.CloseDatabase();
         }
 
+        /// <summary>
+        /// The SQLite layer at lazyness 0, with the table of the given class recreated empty.
+        /// </summary>
+        static PersistenceFacade FreshTable(string className)
+        {
+            var facade = PersistenceFacade.GetInstance;
+            facade.Type = PersistenceLayerFactory.PersistenceLayerType.SQLite;
+            facade.LazynessLevel = 0;
+            facade.RecreateTable(className);
+            return facade;
+        }
+
         [Fact]
         public void MeasNodeGet_LoadsTheExportedReadingsOfEachNode()
         {
@@ -253,6 +265,16 @@ namespace MiveDor.Tests
                 Assert.Equal(30, nodes.Sum(n => n.p_usBasicList.Count));
                 Assert.All(nodes, n => Assert.Equal(meas.Count(m => m.nodeId == n.p_id), n.p_usBasicList.Count));
             }
+        }
+
+        [Fact]
+        public void TemperatureSet_StoresTheSoftId()
+        {
+            var facade = FreshTable(TemperatureMeas.className);
+            facade.Set(new TemperatureMeas { p_nodeId = 3, p_rms = 21.5f, p_timestamp = DateTime.Now, p_sensorSerial = 1000, p_instrumentSerial = 270090003, p_softId = "0x0901" });
+            var found = facade.Get(new TemperatureMeas { p_softId = "0x0901" }, TemperatureMeas.className);
+            facade.CloseDatabase();
+            Assert.Equal(3, ((TemperatureMeas)Assert.Single(found)).p_nodeId);
         }
     }
 }

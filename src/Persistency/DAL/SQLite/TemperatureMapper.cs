@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Data.SQLite;
+using System.Globalization;
 
 using SingletonLogger.Logger;
 using SingletonLogger.Logger.Persistency;
@@ -325,17 +326,16 @@ namespace Persistency.DAL.SQLite
             try
             {
                 query = string.Format("insert into {0} ", m_tableName);
-                // mes_softid is not inserted, so new rows get NULL there, and Get then fails when
-                // it reads such rows.
-                query += "(node_id, mes_flag, mes_rms, mes_datetime, mes_senserial, mes_instserial, mes_senlcdate, mes_inslcdate) " +
+                // mes_softid is bound as a parameter; a null soft id is stored as NULL.
+                query += "(node_id, mes_flag, mes_rms, mes_datetime, mes_senserial, mes_instserial, mes_senlcdate, mes_inslcdate, mes_softid) " +
                     "values " +
-                    "({0},'{1}','{2}','{3}',{4},{5},'{6}','{7}');";
-                // Values are put into the SQL as text. The bool becomes "True" or "False" and the
-                // float uses the current culture, while timestamps use the invariant "yyyy-MM-dd
-                // HH:mm:ss" layout.
-                query = string.Format(query, meas_basic.p_nodeId, meas_basic.p_isManual, meas_basic.p_rms, meas_basic.p_timestamp.ToString("yyyy-MM-dd HH:mm:ss"), meas_basic.p_sensorSerial, meas_basic.p_instrumentSerial, meas_basic.p_sensorCalibTimestamp.ToString("yyyy-MM-dd HH:mm:ss"), meas_basic.p_instrumentCalibTimestamp.ToString("yyyy-MM-dd HH:mm:ss"));
+                    "({0},'{1}','{2}','{3}',{4},{5},'{6}','{7}',@mes_softid);";
+                // The other values are put into the SQL as text. The bool becomes "True" or
+                // "False"; the float and the timestamps, in the "yyyy-MM-dd HH:mm:ss" layout, use
+                // the invariant culture.
+                query = string.Format(CultureInfo.InvariantCulture, query, meas_basic.p_nodeId, meas_basic.p_isManual, meas_basic.p_rms, meas_basic.p_timestamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), meas_basic.p_sensorSerial, meas_basic.p_instrumentSerial, meas_basic.p_sensorCalibTimestamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), meas_basic.p_instrumentCalibTimestamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
 
-                m_sqliteDAL.ExecuteNonQuery(query, true);
+                m_sqliteDAL.ExecuteNonQuery(query, new SQLiteParameter("@mes_softid", meas_basic.p_softId));
 
                 Log.Instance.LogMsg("TemperatureMeasMapper - TemperatureMeas inserted to DB " + meas_basic.ToString(), Log.Level.Verbose);
             }
