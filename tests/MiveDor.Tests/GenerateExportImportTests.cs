@@ -268,6 +268,16 @@ namespace MiveDor.Tests
         }
 
         [Fact]
+        public void CategoryDetailSet_StoresIntervalAndIntervalType()
+        {
+            var facade = FreshTable(CategoryDetail.className);
+            facade.Set(new CategoryDetail { p_nodeId = 3, p_interval = 7, p_intervalType = (int)CategoryDetail.IntervalTypes.Weekly, p_softId = "0x0901" });
+            var found = facade.Get(new CategoryDetail { p_interval = 7, p_intervalType = 1 }, CategoryDetail.className);
+            facade.CloseDatabase();
+            Assert.Equal(3, ((CategoryDetail)Assert.Single(found)).p_nodeId);
+        }
+
+        [Fact]
         public void TemperatureSet_StoresTheSoftId()
         {
             var facade = FreshTable(TemperatureMeas.className);

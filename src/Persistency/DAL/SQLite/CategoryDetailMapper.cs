@@ -258,7 +258,7 @@ namespace Persistency.DAL.SQLite
 
         /// <summary>
         /// Inserts a new row; det_id is assigned by AUTOINCREMENT. cat_intervel and intervel_type
-        /// are always written as 0, whatever the entity holds.
+        /// are written from the entity, as 0 where it holds none.
         /// </summary>
         public override void Set(object obj)
         {
@@ -276,7 +276,7 @@ namespace Persistency.DAL.SQLite
                 // A null soft id is stored as an empty string, because the column is NOT NULL. A
                 // null p_nodeId leaves an empty value in the SQL text, and the statement then
                 // fails.
-                insertIntoRun += string.Format("( {0}, {1}, {2}, '{3}');", entity.p_nodeId, 0, 0, (entity.p_softId ?? string.Empty).Replace("'", "''"));
+                insertIntoRun += string.Format("( {0}, {1}, {2}, '{3}');", entity.p_nodeId, entity.p_interval ?? 0, entity.p_intervalType ?? 0, (entity.p_softId ?? string.Empty).Replace("'", "''"));
 
                 m_sqliteDAL.ExecuteNonQuery(insertIntoRun, true);
  
