@@ -101,11 +101,13 @@ namespace Persistency.DAL.SQLite
 
             try
             {
-                sqlCmd = m_sqlite_conn.CreateCommand();
-                sqlCmd.CommandText = qry;
-                // The query text runs as given, with no parameters, so callers must build it with
-                // values already escaped.
-                sqlCmd.ExecuteNonQuery();
+                using (sqlCmd = m_sqlite_conn.CreateCommand())
+                {
+                    sqlCmd.CommandText = qry;
+                    // The query text runs as given, with no parameters, so callers must build it with
+                    // values already escaped.
+                    sqlCmd.ExecuteNonQuery();
+                }
             }
             catch (SQLiteException sqlEx)
             {
@@ -154,9 +156,11 @@ namespace Persistency.DAL.SQLite
             
             try
             {
-                sqlCmd = m_sqlite_conn.CreateCommand();
-                sqlCmd.CommandText = qry;
-                sqlCmd.ExecuteNonQuery();
+                using (sqlCmd = m_sqlite_conn.CreateCommand())
+                {
+                    sqlCmd.CommandText = qry;
+                    sqlCmd.ExecuteNonQuery();
+                }
             }
             catch (SQLiteException sqlEx)
             {
@@ -223,21 +227,22 @@ namespace Persistency.DAL.SQLite
 
             try
             {
-                sqlCmd = m_sqlite_conn.CreateCommand();
-                sqlCmd.CommandText = qry;
-                sqlCmd.ExecuteNonQuery();
-
-                // this extra select is only necessary to retrieve the latest generated row id upon insert
-                sqlCmd.CommandText = "SELECT last_insert_rowid();";
-                SQLiteDataReader read = sqlCmd.ExecuteReader();
-                while (read.Read())
+                using (sqlCmd = m_sqlite_conn.CreateCommand())
                 {
-                    // Convert.ToInt32 throws once the rowid exceeds Int32.MaxValue.
-                    latest_id = Convert.ToInt32(read[0]);
+                    sqlCmd.CommandText = qry;
+                    sqlCmd.ExecuteNonQuery();
+
+                    // this extra select is only necessary to retrieve the latest generated row id upon insert
+                    sqlCmd.CommandText = "SELECT last_insert_rowid();";
+                    SQLiteDataReader read = sqlCmd.ExecuteReader();
+                    while (read.Read())
+                    {
+                        // Convert.ToInt32 throws once the rowid exceeds Int32.MaxValue.
+                        latest_id = Convert.ToInt32(read[0]);
+                    }
+
+                    read.Close();
                 }
-
-                read.Close();
-
             }
             catch (SQLiteException sqlEx)
             {
@@ -318,7 +323,10 @@ namespace Persistency.DAL.SQLite
         {
             try
             {
-                CreateCommand(qry, parameters).ExecuteNonQuery();
+                using (SQLiteCommand sqlCmd = CreateCommand(qry, parameters))
+                {
+                    sqlCmd.ExecuteNonQuery();
+                }
             }
             catch (Exception ex)
             {
