@@ -72,7 +72,7 @@ namespace Persistency.Model
         /// String.Format prints unset values as empty text, so a missing sample rate shows as
         /// "sampleRate ," rather than 0.
         /// </summary>
-        public String ToString()
+        public override String ToString()
         {
             return String.Format("WaveFiles: waveId {0}, mesId {1}, nodeId {2}, waveName {3}, sampleRate {4}, nbSamples {5}, bitsPerSample {6}",
                 m_waveId, m_mesId, m_nodeId, m_waveName, m_sampleRate, m_nbSamples, m_bitsPerSample);
