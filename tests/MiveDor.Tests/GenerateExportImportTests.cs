@@ -11,6 +11,7 @@ using System.Xml;
 using MiveDor.Base;
 using MiveDor.Tools;
 using Persistency.DAL;
+using Persistency.DAL.SQLite;
 using Persistency.Model;
 using Xunit;
 
@@ -257,6 +258,54 @@ namespace MiveDor.Tests
             Assert.Contains("RpmMeas", Assert.ThrowsAny<Exception>(() => facade.Get(new RpmMeas { p_nodeId = 7 }, RpmMeas.className)).Message);
             Assert.Throws<NotImplementedException>(() => facade.Get(new USBasicMeas { p_nodeId = 7 }, new object(), USBasicMeas.className));
             facade.CloseDatabase();
+        }
+
+        /// <summary>
+        /// The SQLite layer at lazyness 0, with the table of the given class recreated empty.
+        /// </summary>
+        static PersistenceFacade FreshTable(string className)
+        {
+            var facade = PersistenceFacade.GetInstance;
+            facade.Type = PersistenceLayerFactory.PersistenceLayerType.SQLite;
+            facade.LazynessLevel = 0;
+            facade.RecreateTable(className);
+            return facade;
+        }
+
+        [Fact]
+        public void MeasNodeGet_LoadsTheExportedReadingsOfEachNode()
+        {
+            using (var form = Generated())
+            {
+                Assert.Equal(1, Click(form, "btn_Export_Click"));
+                var meas = Get<USBasicLogic>(form, "usLogic").p_meas_list.Cast<USBasicMeasurement>().ToList();
+                PersistenceFacade.GetInstance.LazynessLevel = 2;
+                var nodes = PersistenceFacade.GetInstance.Get(MeasNodelMapper.className).Cast<SQLiteMeasNode>().ToList();
+                PersistenceFacade.GetInstance.CloseDatabase();
+                Assert.Equal(5, nodes.Count);
+                Assert.Equal(30, nodes.Sum(n => n.p_usBasicList.Count));
+                Assert.All(nodes, n => Assert.Equal(meas.Count(m => m.nodeId == n.p_id), n.p_usBasicList.Count));
+            }
+        }
+
+        [Fact]
+        public void CategoryDetailSet_StoresIntervalAndIntervalType()
+        {
+            var facade = FreshTable(CategoryDetail.className);
+            facade.Set(new CategoryDetail { p_nodeId = 3, p_interval = 7, p_intervalType = (int)CategoryDetail.IntervalTypes.Weekly, p_softId = "0x0901" });
+            var found = facade.Get(new CategoryDetail { p_interval = 7, p_intervalType = 1 }, CategoryDetail.className);
+            facade.CloseDatabase();
+            Assert.Equal(3, ((CategoryDetail)Assert.Single(found)).p_nodeId);
+        }
+
+        [Fact]
+        public void TemperatureSet_StoresTheSoftId()
+        {
+            var facade = FreshTable(TemperatureMeas.className);
+            facade.Set(new TemperatureMeas { p_nodeId = 3, p_rms = 21.5f, p_timestamp = DateTime.Now, p_sensorSerial = 1000, p_instrumentSerial = 270090003, p_softId = "0x0901" });
+            var found = facade.Get(new TemperatureMeas { p_softId = "0x0901" }, TemperatureMeas.className);
+            facade.CloseDatabase();
+            Assert.Equal(3, ((TemperatureMeas)Assert.Single(found)).p_nodeId);
         }
     }
 }
