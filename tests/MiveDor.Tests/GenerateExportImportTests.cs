@@ -79,6 +79,16 @@ namespace MiveDor.Tests
             return form;
         }
 
+        /// <summary>
+        /// Export, with its SaveFileDialog saved as a new file in the temp folder; returns that file.
+        /// </summary>
+        static string Export(GARRALIA270MiveDor form)
+        {
+            string chosen = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
+            Assert.Equal(1, Click(form, "btn_Export_Click", chosen));
+            return chosen;
+        }
+
         static List<string> Query(string sql, Func<IDataRecord, string> row)
         {
             var rows = new List<string>();
@@ -136,11 +146,10 @@ namespace MiveDor.Tests
         [Fact]
         public void Export_StoresGeneratedNodesUnderTheirIdsAndTheMeasurements_CancelStoresNothing()
         {
-            string chosen = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
             using (var form = Generated())
             {
                 // The only window opened is the SaveFileDialog, which is saved as the chosen file.
-                Assert.Equal(1, Click(form, "btn_Export_Click", chosen));
+                string chosen = Export(form);
                 byte[] stored = File.ReadAllBytes(BLShared._DataDumpFolder + "\\static.db");
                 Assert.Equal(stored, File.ReadAllBytes(chosen));
                 File.Delete(chosen);
@@ -172,11 +181,9 @@ namespace MiveDor.Tests
             {
                 Directory.Delete(reports, true);
             }
-            string chosen = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
             using (var form = Generated())
             {
-                Assert.Equal(1, Click(form, "btn_Export_Click", chosen));
-                File.Delete(chosen);
+                File.Delete(Export(form));
                 // No window opens: no overwrite question, no error message.
                 Assert.Equal(0, Click(form, "btn_Import_Click"));
 
@@ -277,7 +284,7 @@ namespace MiveDor.Tests
         {
             using (var form = Generated())
             {
-                Assert.Equal(1, Click(form, "btn_Export_Click"));
+                File.Delete(Export(form));
                 var meas = Get<USBasicLogic>(form, "usLogic").p_meas_list.Cast<USBasicMeasurement>().ToList();
                 PersistenceFacade.GetInstance.LazynessLevel = 2;
                 var nodes = PersistenceFacade.GetInstance.Get(MeasNodelMapper.className).Cast<SQLiteMeasNode>().ToList();
