@@ -287,7 +287,7 @@ namespace MiveDor.Tests
                 File.Delete(Export(form));
                 var meas = Get<USBasicLogic>(form, "usLogic").p_meas_list.Cast<USBasicMeasurement>().ToList();
                 PersistenceFacade.GetInstance.LazynessLevel = 2;
-                var nodes = PersistenceFacade.GetInstance.Get(MeasNodelMapper.className).Cast<SQLiteMeasNode>().ToList();
+                var nodes = PersistenceFacade.GetInstance.Get(MeasNodeMapper.className).Cast<SQLiteMeasNode>().ToList();
                 PersistenceFacade.GetInstance.CloseDatabase();
                 Assert.Equal(5, nodes.Count);
                 Assert.Equal(30, nodes.Sum(n => n.p_usBasicList.Count));

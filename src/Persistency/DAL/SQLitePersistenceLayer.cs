@@ -35,7 +35,7 @@ namespace Persistency.DAL
         {
             Hashtable mappers = new Hashtable();
             mappers.Add(SQLiteTreeNodeMapper.className, new SQLiteTreeNodeMapper());
-            mappers.Add(MeasNodelMapper.className, new MeasNodelMapper());
+            mappers.Add(MeasNodeMapper.className, new MeasNodeMapper());
             mappers.Add(CategoryDetailMapper.className, new CategoryDetailMapper());
             mappers.Add(USBasicMapper.className, new USBasicMapper());
             mappers.Add(TemperatureMapper.className, new TemperatureMapper());

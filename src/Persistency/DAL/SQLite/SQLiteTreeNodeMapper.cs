@@ -32,7 +32,7 @@ namespace Persistency.DAL.SQLite
         /// <summary>
         /// mapper of the measurement nodes, which owns the shared table.
         /// </summary>
-        private MeasNodelMapper m_nodeTable;
+        private MeasNodeMapper m_nodeTable;
 
         /// <summary>
         /// database table name, shared with the measurement nodes.
@@ -46,13 +46,13 @@ namespace Persistency.DAL.SQLite
         public SQLiteTreeNodeMapper()
         {
             m_sqliteDAL = new SQLiteDAL();
-            m_nodeTable = new MeasNodelMapper();
+            m_nodeTable = new MeasNodeMapper();
         }
 
         public SQLiteTreeNodeMapper(string database)
         {
             m_sqliteDAL = new SQLiteDAL(database);
-            m_nodeTable = new MeasNodelMapper(database);
+            m_nodeTable = new MeasNodeMapper(database);
         }
 
         #endregion
@@ -89,7 +89,7 @@ namespace Persistency.DAL.SQLite
                 {
                     foreach (SQLiteTreeNode node in returnList)
                     {
-                        var measNodes = PersistenceFacade.GetInstance.Get(new SQLiteMeasNode { p_parentId = node.p_id }, MeasNodelMapper.className);
+                        var measNodes = PersistenceFacade.GetInstance.Get(new SQLiteMeasNode { p_parentId = node.p_id }, MeasNodeMapper.className);
                         foreach (object x in measNodes)
                         {
                             var measNode = x as SQLiteMeasNode;

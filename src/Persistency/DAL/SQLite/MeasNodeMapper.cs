@@ -11,7 +11,7 @@ namespace Persistency.DAL.SQLite
     /// <summary>
     /// Maps objects to the database representation.
     /// </summary>
-    class MeasNodelMapper : PersistenceLayerMapper
+    class MeasNodeMapper : PersistenceLayerMapper
     {
         #region members
 
@@ -48,13 +48,13 @@ namespace Persistency.DAL.SQLite
         /// <summary>
         /// create new instance
         /// </summary>
-        public MeasNodelMapper()
+        public MeasNodeMapper()
         {
             // create new DB abstraction layer
             m_sqliteDAL = new SQLiteDAL();
         }
 
-        public MeasNodelMapper(string database)
+        public MeasNodeMapper(string database)
         {
             // create new DB abstraction layer
             m_sqliteDAL = new SQLiteDAL(database);
