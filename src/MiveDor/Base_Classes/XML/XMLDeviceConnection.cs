@@ -10,7 +10,7 @@ namespace MiveDor.Base_Classes.XML
     /// Reads and writes instrument connection settings (the GARRALIA270 IP address and the
     /// GARRALIA170 COM port) as sub-elements under DeviceConnections.
     /// </summary>
-    class XMLDeviceConnection : XMLRecheck
+    class XMLDeviceConnection : XMLReadWrite
     #region Brief class description
     //This class describes the XML linked to GARRALIA270 device connection parameters
     #endregion

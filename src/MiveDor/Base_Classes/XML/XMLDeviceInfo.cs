@@ -9,7 +9,7 @@ namespace MiveDor.Base_Classes.XML
     /// (downloaded to device.xml): serial number and firmware, FPGA and kernel versions as
     /// sub-elements under Device.
     /// </summary>
-    class XMLDeviceInfo : XMLRecheck
+    class XMLDeviceInfo : XMLReadWrite
     {
         private string m_deviceElement = "Device";
         private string m_deviceSerialNr = "SerialNumber";

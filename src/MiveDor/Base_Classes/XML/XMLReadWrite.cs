@@ -28,7 +28,7 @@ namespace MiveDor.Base_Classes.XML
     /// Base for config classes that keep an XML document in memory. OpenDocument must run before
     /// any Read or Write, since those use DocumentElement. Every write saves the whole file.
     /// </summary>
-    class XMLRecheck
+    class XMLReadWrite
     {
         private string          m_configFileName = ("default.xml");  // storage of the config file, overwritten in contructor
         protected string        m_serialNr = ("1234567890"); // identifier of am board, can be overwritten
@@ -37,18 +37,18 @@ namespace MiveDor.Base_Classes.XML
         protected XmlDocument   m_xmlDoc = new XmlDocument(); // internal xml document
 
         // constructors
-        public XMLRecheck()
+        public XMLReadWrite()
         { }
         /// <summary>
         /// Keeps the default root name; WriteSubElement fails when the file's root differs from
         /// m_rootElement.
         /// </summary>
-        public XMLRecheck(string filename)
+        public XMLReadWrite(string filename)
         {
             m_configFileName = filename;
             m_additionalNote = ("XML Object created to read parameters.");
         }
-        public XMLRecheck(string filename, string root)
+        public XMLReadWrite(string filename, string root)
         {
             m_configFileName = filename;
             m_rootElement = root;
