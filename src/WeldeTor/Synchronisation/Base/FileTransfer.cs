@@ -69,9 +69,9 @@ namespace WeldeTor.Synchronisation.Base
         /// Process and command tasks keep their name in the local-path slot and leave the remote
         /// path null; Run reads p_localPath for both.
         /// </summary>
-        public void AddProcess(string procesName)
+        public void AddProcess(string processName)
         {
-            TransferInfo ti = new TransferInfo(procesName, null, 0, TransferInfo.Direction.Process);
+            TransferInfo ti = new TransferInfo(processName, null, 0, TransferInfo.Direction.Process);
             m_filelist.Add(ti);
         }
 
@@ -81,9 +81,9 @@ namespace WeldeTor.Synchronisation.Base
             m_filelist.Add(ti);
         }
 
-        public void AddCopyTask(string localFile, string remoteFile)
+        public void AddCopyTask(string sourceFile, string targetFile)
         {
-            TransferInfo ti = new TransferInfo(localFile, remoteFile, 0, TransferInfo.Direction.Copy);
+            TransferInfo ti = new TransferInfo(sourceFile, targetFile, 0, TransferInfo.Direction.Copy);
             m_filelist.Add(ti);
         }
         /// <summary>
@@ -372,7 +372,7 @@ namespace WeldeTor.Synchronisation.Base
                 }
 
                 // make a file name message
-                m_tm.CreateFileNameAckMessage(remoteFile, ref b_uploadMsg, out msgLen);
+                m_tm.CreateFileNameMessage(remoteFile, ref b_uploadMsg, out msgLen);
 
                 // send info message
                 client.Send(b_uploadMsg, msgLen, SocketFlags.None);
@@ -729,7 +729,7 @@ namespace WeldeTor.Synchronisation.Base
         /// Four request and acknowledge pairs in fixed order: copy request, source name, target
         /// name, copy command. Expects an open connection from Run.
         /// </summary>
-        public void CopyFile(string old_targetname, string new_targetname)
+        public void CopyFile(string sourceFile, string targetFile)
         {
             byte[] b_copyMsg = new byte[100];
             client.ReceiveTimeout = 100;
@@ -765,7 +765,7 @@ namespace WeldeTor.Synchronisation.Base
                 }
 
                 // make a change file message & send
-                m_tm.CreateSourceFileMessage(old_targetname, ref b_copyMsg, out msgLen);
+                m_tm.CreateSourceFileMessage(sourceFile, ref b_copyMsg, out msgLen);
                 client.Send(b_copyMsg, msgLen, SocketFlags.None);
 
                 // check for ack message
@@ -787,7 +787,7 @@ namespace WeldeTor.Synchronisation.Base
                 }
 
                 // make a change file message & send
-                m_tm.CreateTargetFileMessage(new_targetname, ref b_copyMsg, out msgLen);
+                m_tm.CreateTargetFileMessage(targetFile, ref b_copyMsg, out msgLen);
                 client.Send(b_copyMsg, msgLen, SocketFlags.None);
 
                 //  check for ack message

@@ -64,7 +64,7 @@ namespace WeldeTor.Synchronisation.Base
         /// <summary>
         /// The upload's remote file name.
         /// </summary>
-        public void CreateFileNameAckMessage(string s, ref byte[] msg, out int len) { Create(m_FILENAME, Encoding.UTF8.GetBytes(s), msg, out len); }
+        public void CreateFileNameMessage(string s, ref byte[] msg, out int len) { Create(m_FILENAME, Encoding.UTF8.GetBytes(s), msg, out len); }
         public void CreateDownloadFileNameMessage(string s, ref byte[] msg, out int len) { Create(m_DOWNLOADFILENAME, Encoding.UTF8.GetBytes(s), msg, out len); }
         public void CreateProcessStopMessage(string s, ref byte[] msg, out int len) { Create(m_PROCESSSTOP, Encoding.UTF8.GetBytes(s), msg, out len); }
         public void CreateSourceFileMessage(string s, ref byte[] msg, out int len) { Create(m_SOURCEFILE, Encoding.UTF8.GetBytes(s), msg, out len); }
