@@ -153,42 +153,42 @@ public static CultureInfo p_xmlCulture
 		public string ToXMLExtended()
 		{
 			//On recupere la date au bon format pour le fichier xml
-			String dashedtime = m_timestamp.ToString(m_xmlCulture.DateTimeFormat.ShortTimePattern) + " ";
+			String date = m_timestamp.ToString(m_xmlCulture.DateTimeFormat.ShortTimePattern) + " ";
 			// Time comes before date here, e.g. "14:05 25/12/2023" with the default "HH:mm" and
 			// "dd/MM/yyyy" patterns. m_xmlCulture is only set by BLShared.SetUICulture; if that
 			// has not run, the line above throws NullReferenceException.
-			dashedtime += m_timestamp.ToString(m_xmlCulture.DateTimeFormat.ShortDatePattern);
+			date += m_timestamp.ToString(m_xmlCulture.DateTimeFormat.ShortDatePattern);
 
 			//on mets les measures au format XML
-			string toto = string.Format("<USBasicMeasurement>");
+			string rVal = string.Format("<USBasicMeasurement>");
 			// A null field gives an empty element such as "<id></id>", because string.Format
 			// writes null arguments as empty text.
-			toto += string.Format("<id>{0}</id>", m_id);
-			toto += string.Format("<nodeId>{0}</nodeId>", m_nodeId);
+			rVal += string.Format("<id>{0}</id>", m_id);
+			rVal += string.Format("<nodeId>{0}</nodeId>", m_nodeId);
 			// Float values use the thread's current culture, not m_xmlCulture, so a French culture
 			// writes a comma as the decimal separator.
-			toto += string.Format("<rms>{0}</rms>", m_rms);
-			toto += string.Format("<peak>{0}</peak>", m_peak);
-			toto += string.Format("<resonant>{0}</resonant>", m_resonant);
-			toto += string.Format("<filter>{0}</filter>", m_filter);
-			toto += string.Format("<mixer>{0}</mixer>", m_mixer);
+			rVal += string.Format("<rms>{0}</rms>", m_rms);
+			rVal += string.Format("<peak>{0}</peak>", m_peak);
+			rVal += string.Format("<resonant>{0}</resonant>", m_resonant);
+			rVal += string.Format("<filter>{0}</filter>", m_filter);
+			rVal += string.Format("<mixer>{0}</mixer>", m_mixer);
 			// The sensitivity field goes out under the element name "amplification"; readers of
 			// the export expect that tag.
-			toto += string.Format("<amplification>{0}</amplification>", m_sensitivity); // Sensitivity or Amplification
-			toto += string.Format("<timestamp>{0}</timestamp>", dashedtime);
+			rVal += string.Format("<amplification>{0}</amplification>", m_sensitivity); // Sensitivity or Amplification
+			rVal += string.Format("<timestamp>{0}</timestamp>", date);
 			// A bool is written as "True" or "False".
-			toto += string.Format("<isManual>{0}</isManual>", m_isManual);
-			toto += string.Format("<instrumentSerial>{0}</instrumentSerial>", m_instrumentSerial);
-			toto += string.Format("<sensorSerial>{0}</sensorSerial>", m_sensorSerial);
+			rVal += string.Format("<isManual>{0}</isManual>", m_isManual);
+			rVal += string.Format("<instrumentSerial>{0}</instrumentSerial>", m_instrumentSerial);
+			rVal += string.Format("<sensorSerial>{0}</sensorSerial>", m_sensorSerial);
 			// The calibration timestamps use the default DateTime formatting of the current thread
 			// culture, not the export patterns used for the timestamp above.
-			toto += string.Format("<instrumentCalibration>{0}</instrumentCalibration>", m_instrumentCalibTimestamp);
-			toto += string.Format("<sensorCalibration>{0}</sensorCalibration>", m_sensorCalibTimestamp);
+			rVal += string.Format("<instrumentCalibration>{0}</instrumentCalibration>", m_instrumentCalibTimestamp);
+			rVal += string.Format("<sensorCalibration>{0}</sensorCalibration>", m_sensorCalibTimestamp);
 			// Values are inserted without XML escaping. Each record ends with CRLF so that one
 			// line holds one measurement.
-			toto += string.Format("</USBasicMeasurement>\r\n");
+			rVal += string.Format("</USBasicMeasurement>\r\n");
 
-			return toto;
+			return rVal;
 		}
 		
 		/// <summary>
@@ -198,23 +198,23 @@ public static CultureInfo p_xmlCulture
 		public string ToXML()
 		{
 			//On recupere la date au bon format pour le fichier xml
-			String dashedtime = m_timestamp.ToString(m_xmlCulture.DateTimeFormat.ShortTimePattern) + " ";
-			dashedtime += m_timestamp.ToString(m_xmlCulture.DateTimeFormat.ShortDatePattern);
+			String date = m_timestamp.ToString(m_xmlCulture.DateTimeFormat.ShortTimePattern) + " ";
+			date += m_timestamp.ToString(m_xmlCulture.DateTimeFormat.ShortDatePattern);
 
 			//on mets les measures au format XML
-			string toto = string.Format("<USBasicMeasurement>");
+			string rVal = string.Format("<USBasicMeasurement>");
 			// This is the short form of the export, with id, rms, peak, timestamp and the two
 			// serials only; ToXMLExtended adds node, resonant, filter, mixer, amplification,
 			// manual flag and calibrations.
-			toto += string.Format("<id>{0}</id>", m_id);
-			toto += string.Format("<rms>{0}</rms>", m_rms);
-			toto += string.Format("<peak>{0}</peak>", m_peak);
-			toto += string.Format("<timestamp>{0}</timestamp>", dashedtime);
-			toto += string.Format("<instrumentSerial>{0}</instrumentSerial>", m_instrumentSerial);
-			toto += string.Format("<sensorSerial>{0}</sensorSerial>", m_sensorSerial);
-			toto += string.Format("</USBasicMeasurement>\r\n");
+			rVal += string.Format("<id>{0}</id>", m_id);
+			rVal += string.Format("<rms>{0}</rms>", m_rms);
+			rVal += string.Format("<peak>{0}</peak>", m_peak);
+			rVal += string.Format("<timestamp>{0}</timestamp>", date);
+			rVal += string.Format("<instrumentSerial>{0}</instrumentSerial>", m_instrumentSerial);
+			rVal += string.Format("<sensorSerial>{0}</sensorSerial>", m_sensorSerial);
+			rVal += string.Format("</USBasicMeasurement>\r\n");
 
-			return toto;
+			return rVal;
 		}
 
 		/// <summary>
@@ -225,12 +225,12 @@ public static CultureInfo p_xmlCulture
 		{
 			// The order of these fields matches ToXMLExtended, and the amplification label again
 			// stands for m_sensitivity.
-			string toto = string.Format("USBasicMeas: id {0}, nodeId {1}, rms {2}, peak {3}, resonant {4}, filter {5}, mixer {6}, amplification {7}, ",
+			string rVal = string.Format("USBasicMeas: id {0}, nodeId {1}, rms {2}, peak {3}, resonant {4}, filter {5}, mixer {6}, amplification {7}, ",
 								m_id, m_nodeId, m_rms, m_peak, m_resonant, m_filter, m_mixer, m_sensitivity);
-			toto += string.Format("timestamp {0}, ", m_timestamp);
-			toto += string.Format("isManual {0}, instSerial {1}, senSerial {2}, instCalib {3}, senCalib {4}",
+			rVal += string.Format("timestamp {0}, ", m_timestamp);
+			rVal += string.Format("isManual {0}, instSerial {1}, senSerial {2}, instCalib {3}, senCalib {4}",
 								  m_isManual, m_instrumentSerial, m_sensorSerial, m_instrumentCalibTimestamp, m_sensorCalibTimestamp);
-			return toto;
+			return rVal;
 		}
 
         #endregion

@@ -135,7 +135,7 @@ namespace Persistency.DAL.SQLite
         {
             List<object> entities = new List<object>();
             IDataReader reader = null;
-            bool isFirstSetting = false;
+            bool whereDone = false;
 
             // CallDepth is raised before the type check, so a wrong entity type throws here
             // without the matching decrement in the finally block below.
@@ -151,9 +151,9 @@ namespace Persistency.DAL.SQLite
 
             if (obj.p_nodeId != null)
             {
-                // isFirstSetting picks "where" for the first condition and "and" for each later
+                // whereDone picks "where" for the first condition and "and" for each later
                 // one, so the order of these blocks decides only the order of the conditions.
-                if (!isFirstSetting)
+                if (!whereDone)
                 {
                     query += string.Format("where ");
                 }
@@ -162,12 +162,12 @@ namespace Persistency.DAL.SQLite
                     query += string.Format("and ");
                 }
                 query += string.Format("node_id='{0}' ", obj.p_nodeId);
-                isFirstSetting = true;
+                whereDone = true;
             }
 
             if ((obj.p_softId != null) && (obj.p_softId != String.Empty))
             {
-                if (!isFirstSetting)
+                if (!whereDone)
                 {
                     query += string.Format("where ");
                 }
@@ -178,12 +178,12 @@ namespace Persistency.DAL.SQLite
                 // Single quotes are doubled so that a soft id containing an apostrophe stays
                 // inside the SQL string literal.
                 query += string.Format("soft_id='{0}' ", obj.p_softId.Replace("'", "''"));
-                isFirstSetting = true;
+                whereDone = true;
             }
 
             if (obj.p_interval != null)
             {
-                if (!isFirstSetting)
+                if (!whereDone)
                 {
                     query += string.Format("where ");
                 }
@@ -192,12 +192,12 @@ namespace Persistency.DAL.SQLite
                     query += string.Format("and ");
                 }
                 query += string.Format("cat_intervel='{0}' ", obj.p_interval);
-                isFirstSetting = true;
+                whereDone = true;
             }
 
             if (obj.p_intervalType != null)
             {
-                if (!isFirstSetting)
+                if (!whereDone)
                 {
                     query += string.Format("where ");
                 }
@@ -206,10 +206,10 @@ namespace Persistency.DAL.SQLite
                     query += string.Format("and ");
                 }
                 query += string.Format("intervel_type='{0}' ", obj.p_intervalType);
-                isFirstSetting = true;
+                whereDone = true;
             }
 
-            isFirstSetting = true;
+            whereDone = true;
 
 
             try

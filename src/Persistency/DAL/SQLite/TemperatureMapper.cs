@@ -75,7 +75,7 @@ namespace Persistency.DAL.SQLite
                     meas_basic.p_instrumentSerial = Convert.ToInt32(reader["mes_instserial"].ToString());
                     meas_basic.p_sensorCalibTimestamp = Convert.ToDateTime(reader["mes_senlcdate"].ToString());
                     meas_basic.p_instrumentCalibTimestamp = Convert.ToDateTime(reader["mes_inslcdate"].ToString());
-                    meas_basic.p_softId = Convert.ToString(reader["mes_softid"].ToString());
+                    meas_basic.p_softId = reader["mes_softid"].ToString();
 
                     list.Add(meas_basic);
                 }
@@ -278,7 +278,7 @@ namespace Persistency.DAL.SQLite
                     meas_basic.p_instrumentSerial = Convert.ToInt32(reader["mes_instserial"].ToString());
                     meas_basic.p_sensorCalibTimestamp = Convert.ToDateTime(reader["mes_senlcdate"].ToString());
                     meas_basic.p_instrumentCalibTimestamp = Convert.ToDateTime(reader["mes_inslcdate"].ToString());
-                    meas_basic.p_softId = Convert.ToString(reader["mes_softid"].ToString());
+                    meas_basic.p_softId = reader["mes_softid"].ToString();
 
                     list.Add(meas_basic);
                 }
