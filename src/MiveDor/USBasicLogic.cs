@@ -13,10 +13,10 @@ namespace MiveDor
         private ArrayList m_meas_list = new ArrayList();
 
         /// <summary>
-        /// Adds nrOfNodes generated nodes to m_nodeList, then creates nrOfMeas measurements
+        /// Adds nrOfNodes generated nodes to nodeList, then creates nrOfMeas measurements
         /// attached to random nodes whose soft id is "0x020A". If no such node exists, it throws.
         /// </summary>
-        public void GenerateUSBasicNodes(ArrayList m_nodeList, int nrOfNodes, int nrOfMeas)
+        public void GenerateUSBasicNodes(ArrayList nodeList, int nrOfNodes, int nrOfMeas)
         {
             int actual = 0;
             //Generate nodes
@@ -25,7 +25,7 @@ namespace MiveDor
                 USBasicNode bNode = new USBasicNode();
                 try
                 {
-                    bNode.Generate(m_nodeList);
+                    bNode.Generate(nodeList);
                     actual++;
                 }
                 catch (Exception)
@@ -36,7 +36,7 @@ namespace MiveDor
                 
                 if (bNode != null)
                 {
-                    m_nodeList.Add(bNode);
+                    nodeList.Add(bNode);
                 }
                 else
                 {
@@ -49,7 +49,7 @@ namespace MiveDor
                 MessageBox.Show(string.Format("Generated {0} nodes in stead of requested {1}.", actual, nrOfNodes));
             }
             // Retrieve all US basic nodes
-            var q = from Node node in m_nodeList where node.m_softId == "0x020A" select node;
+            var q = from Node node in nodeList where node.m_softId == "0x020A" select node;
             if(q.Count() == 0)
             {
                 throw new Exception("Cannot generate US Basic measurements because there are no US basic endpoints");

@@ -57,7 +57,7 @@ namespace MiveDor.Tests
                 "<Language>French</Language><Unit>Imperial</Unit></ApplicationParameters></GARRALIA270DataCollectorConfiguration>");
             Assert.ThrowsAny<Exception>(() => Load());
 
-            typeof(BLShared).GetMethod("ReadeApplicationSettings", Private).Invoke(null, null);
+            typeof(BLShared).GetMethod("ReadApplicationSettings", Private).Invoke(null, null);
 
             AppConfig apc = Load();
             Assert.Equal(new[] { "English", "HH:mm", "dd/MM/yyyy", "Metric" },
@@ -99,7 +99,7 @@ namespace MiveDor.Tests
         [Fact]
         public void SetUICultureKeepsTheConfiguredTimeFormatAndTakesAnyOtherLanguage()
         {
-            MethodInfo read = typeof(BLShared).GetMethod("ReadeApplicationSettings", Private);
+            MethodInfo read = typeof(BLShared).GetMethod("ReadApplicationSettings", Private);
             try
             {
                 new XMLAppConfig().StoreApplicationParameters(new AppConfig { p_language = "French", p_timeFormat = "hh:mm tt", p_dateFormat = "yyyy/MM/dd", p_unit = "Metric" });

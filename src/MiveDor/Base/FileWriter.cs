@@ -16,8 +16,8 @@ namespace MiveDor.Base
     {
         private string m_FileName;
         private string m_InstrumentSerial;
-        private FileStream m_LogStream;
-        private StreamWriter m_LogFile;
+        private FileStream m_ReportStream;
+        private StreamWriter m_ReportWriter;
         private string m_ReportPath = string.Empty;
         // Subfolder of the report folder, created based on the instrument serial
         private string m_SubFolderName = string.Empty;
@@ -107,8 +107,8 @@ namespace MiveDor.Base
 
             // The stream stays open until Terminate; Terminate throws if it is called before a
             // report file has been created.
-            m_LogStream = new FileStream(m_FileName, FileMode.Create);
-            m_LogFile = new StreamWriter(m_LogStream);
+            m_ReportStream = new FileStream(m_FileName, FileMode.Create);
+            m_ReportWriter = new StreamWriter(m_ReportStream);
 
             return true;
         }
@@ -145,7 +145,7 @@ namespace MiveDor.Base
             }
         }
 
-        public void RemoveLogFile()
+        public void RemoveReportFile()
         {
             try
             {
@@ -162,19 +162,19 @@ namespace MiveDor.Base
 
         public void Terminate()
         {
-            m_LogFile.Close();
+            m_ReportWriter.Close();
         }
 
         public void DumpMsg(string logMessage)
         {
             try
             {
-                if (m_LogFile != null)
+                if (m_ReportWriter != null)
                 {
-                    m_LogFile.Write(logMessage);
+                    m_ReportWriter.Write(logMessage);
                     // Flushing after each write keeps the file complete on disk even if the
                     // program exits without calling Terminate.
-                    m_LogFile.Flush();
+                    m_ReportWriter.Flush();
                 }
             }
             catch (IOException e)

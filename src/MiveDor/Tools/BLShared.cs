@@ -112,13 +112,13 @@ namespace MiveDor.Tools
 			{
 				// The settings are read lazily, only once, on first use.
 				if (apc == null)
-					ReadeApplicationSettings();
+					ReadApplicationSettings();
 
 				return apc;
 			}
 		}
 
-		static private void ReadeApplicationSettings()
+		static private void ReadApplicationSettings()
 		{
 			apc = new AppConfig();
 			XMLAppConfig apcxml = new XMLAppConfig();
