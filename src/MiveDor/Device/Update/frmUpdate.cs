@@ -59,7 +59,7 @@ namespace MiveDor.Device.Update
         
         #region constructor
 
-		private readonly string m_MyDocFolder = BLShared.GetAllUsersPublicFolder();
+		private readonly string m_AllUsersPublicFolder = BLShared.GetAllUsersPublicFolder();
 
         private System.Resources.ResourceManager _ResManager = new System.Resources.ResourceManager("MiveDor.Device.DeviceStrings", System.Reflection.Assembly.GetExecutingAssembly());
 
@@ -228,7 +228,7 @@ namespace MiveDor.Device.Update
 				try
 				{
 					TransferForm transfer = new TransferForm(txtIPAddress.Text, false);
-					transfer.AddDownloadFile(m_MyDocFolder + "\\Documents\\GARRALIA\\MiveDor\\device.xml", "/var/lock/garralia270appInfo.xml");
+					transfer.AddDownloadFile(m_AllUsersPublicFolder + "\\Documents\\GARRALIA\\MiveDor\\device.xml", "/var/lock/garralia270appInfo.xml");
 					transfer.ShowDialog();
 					if (!transfer.p_result)
 						throw new Exception(_ResManager.GetString("String12", BLShared.CurrentUICulture).Replace("\\n", "\n"));
@@ -242,15 +242,15 @@ namespace MiveDor.Device.Update
 				}
 
 				//Check for updates online
-                XMLDeviceInfo Info = new XMLDeviceInfo();
-                Info.OpenDocument();
+                XMLDeviceInfo deviceInfo = new XMLDeviceInfo();
+                deviceInfo.OpenDocument();
 
-                Info.LoadDeviceInfo();
-                Log.Instance.LogMsg("Loaded device parameters " + Info.ToString(), Log.Level.Verbose);
+                deviceInfo.LoadDeviceInfo();
+                Log.Instance.LogMsg("Loaded device parameters " + deviceInfo.ToString(), Log.Level.Verbose);
 				lbl_UpdateStatus.Text = _ResManager.GetString("String14", BLShared.CurrentUICulture).Replace("\\n", "\n");
 				lbl_UpdateStatus.Invalidate();
 
-					web = new WebConnection(Info);
+					web = new WebConnection(deviceInfo);
 				
 					web.GetXMLFile();
 					Log.Instance.LogMsg("Got XML response " + this.web.p_XMLResponse, Log.Level.Verbose);
@@ -291,7 +291,7 @@ namespace MiveDor.Device.Update
 
 								}								
                                 this.lbl_UpdateStatus.Invalidate();
-                                this.ftp.DownloadFile(web.p_FirmwarePath, m_MyDocFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\firmware.garralia270", web.p_FirmwareFilename);
+                                this.ftp.DownloadFile(web.p_FirmwarePath, m_AllUsersPublicFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\firmware.garralia270", web.p_FirmwareFilename);
 								if (ftp.p_Success)
 								{
 									Log.Instance.LogMsg(string.Format("file {0} path {1} downloaded.", web.p_FirmwareFilename, web.p_FirmwarePath), Log.Level.Verbose);
@@ -323,7 +323,7 @@ namespace MiveDor.Device.Update
 
 									}								
                                     this.lbl_UpdateStatus.Invalidate();
-                                    this.ftp.DownloadFile(web.p_FpgaPath, m_MyDocFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\garralia270.bit", web.p_FpgaFilename);
+                                    this.ftp.DownloadFile(web.p_FpgaPath, m_AllUsersPublicFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\garralia270.bit", web.p_FpgaFilename);
 									if (ftp.p_Success)
 									{
 										Log.Instance.LogMsg(string.Format("file {0} path {1} downloaded.", web.p_FpgaFilename, web.p_FpgaPath), Log.Level.Verbose);
@@ -355,7 +355,7 @@ namespace MiveDor.Device.Update
 
 									}								
                                     this.lbl_UpdateStatus.Invalidate();
-                                    this.ftp.DownloadFile(web.p_KernelPath, m_MyDocFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\uImage", web.p_KernelFilename);
+                                    this.ftp.DownloadFile(web.p_KernelPath, m_AllUsersPublicFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\uImage", web.p_KernelFilename);
 									if (ftp.p_Success)
 									{
 										Log.Instance.LogMsg(string.Format("file {0} path {1} downloaded.", web.p_KernelFilename, web.p_KernelPath), Log.Level.Verbose);
@@ -392,7 +392,7 @@ namespace MiveDor.Device.Update
 							transfer.ClearFiles();
 							this.lbl_UpdateStatus.Text = _ResManager.GetString("String30", BLShared.CurrentUICulture).Replace("\\n", "\n");
                             lbl_UpdateStatus.Invalidate();
-                            transfer.AddUploadFile(m_MyDocFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\firmware.garralia270", "/sbin/garralia270app.update");
+                            transfer.AddUploadFile(m_AllUsersPublicFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\firmware.garralia270", "/sbin/garralia270app.update");
 							transfer.ShowDialog();
 							Log.Instance.LogMsg("Uploaded firmware.", Log.Level.Verbose);
 							if (!transfer.p_result)
@@ -437,7 +437,7 @@ namespace MiveDor.Device.Update
 							Log.Instance.LogMsg("Updating bitstream.", Log.Level.Verbose);
 							this.lbl_UpdateStatus.Text = _ResManager.GetString("String36", BLShared.CurrentUICulture).Replace("\\n", "\n");
 							lbl_UpdateStatus.Invalidate();
-                            transfer.AddUploadFile(m_MyDocFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\garralia270.bit", "/uboot/garralia270.bit.update");
+                            transfer.AddUploadFile(m_AllUsersPublicFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\garralia270.bit", "/uboot/garralia270.bit.update");
 							transfer.ShowDialog();
 							if (!transfer.p_result)
 							{
@@ -468,7 +468,7 @@ namespace MiveDor.Device.Update
 							Log.Instance.LogMsg("Updating kernel.", Log.Level.Verbose);
 							this.lbl_UpdateStatus.Text = _ResManager.GetString("String40", BLShared.CurrentUICulture).Replace("\\n", "\n");
 							lbl_UpdateStatus.Invalidate();
-                            transfer.AddUploadFile(m_MyDocFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\uImage", "/uboot/uImage.update");
+                            transfer.AddUploadFile(m_AllUsersPublicFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\uImage", "/uboot/uImage.update");
 							transfer.ShowDialog();
 							if (!transfer.p_result)
 							{
@@ -570,7 +570,7 @@ namespace MiveDor.Device.Update
         private void TestFTPTransfer(ref bool result)
         {
             string filename = "garralia270app.r728";
-            string pathlocal = m_MyDocFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\ftpTestFile";
+            string pathlocal = m_AllUsersPublicFolder + "\\Documents\\GARRALIA\\MiveDor\\Update\\ftpTestFile";
             string remotePath = "GARRALIA270Firmware/Issue4";
             try
             {
@@ -583,7 +583,7 @@ namespace MiveDor.Device.Update
                 Log.Instance.LogMsg(string.Format("using timeout {0}ms", this.ftp.p_Timeout), Log.Level.Verbose);
                 Log.Instance.LogMsg(string.Format("downloading file {0} path {1}.", filename, remotePath), Log.Level.Verbose);
                 this.ftp.DownloadFile(remotePath, pathlocal, filename);
-                Log.Instance.LogMsg(string.Format("download complete.", new object[] { }), Log.Level.Verbose);
+                Log.Instance.LogMsg("download complete.", Log.Level.Verbose);
 
                 result = this.ftp.p_Success;
             }
@@ -601,8 +601,8 @@ namespace MiveDor.Device.Update
             //Test FTP Transfer
             if (keyData == (Keys.Control | Keys.T))
             {
-                Log.Instance.LogMsg(string.Format("{0}.", "======================= FTP integrity test started ========================="), Log.Level.Verbose);
-                Log.Instance.LogMsg(string.Format("{0}.", "Using test firmware information, downloading files in loop.."), Log.Level.Verbose);
+                Log.Instance.LogMsg("======================= FTP integrity test started =========================.", Log.Level.Verbose);
+                Log.Instance.LogMsg("Using test firmware information, downloading files in loop...", Log.Level.Verbose);
                 this.lbl_UpdateStatus.Text = "Using test firmware information, downloading files in loop..";
                 this.lbl_UpdateStatus.Invalidate();
 
