@@ -255,7 +255,7 @@ namespace MiveDor
         {
             string text;
             string title;
-            int? tt;
+            int? excelVersion;
             string regKey;
 
             // Registry key of the Internet Explorer context menu entry for the Excel export.
@@ -263,9 +263,9 @@ namespace MiveDor
 
             // The Excel major version, if found, becomes part of the install path written into the
             // menu entry.
-            tt = IsExcelInstalled();
+            excelVersion = IsExcelInstalled();
 
-            if (tt.HasValue==false)
+            if (excelVersion.HasValue==false)
             {
                 // Create the text and the caption for the message box.
 
@@ -278,7 +278,7 @@ namespace MiveDor
             {
                 // The menu entry points at a fixed Office install path built from the major
                 // version; for example version 12 gives "...\OFFICE12\EXCEL.EXE/3000".
-                string myKeyValue = @"res://C:\Program Files\Microsoft Office\OFFICE" + tt.ToString() + @"\EXCEL.EXE/3000";
+                string myKeyValue = @"res://C:\Program Files\Microsoft Office\OFFICE" + excelVersion.ToString() + @"\EXCEL.EXE/3000";
 
                 // An empty value name sets the key's default value, and Registry.SetValue creates
                 // the key if it does not exist.
@@ -321,7 +321,7 @@ namespace MiveDor
 
                     string[] splitted = value.Split(new char[] { '.' });
 
-                    string lastValue = (string)splitted.GetValue(splitted.Count() - 1);
+                    string lastValue = splitted[splitted.Length - 1];
                     return Convert.ToInt32(lastValue);
                 }
                 catch
@@ -356,14 +356,14 @@ namespace MiveDor
         {
             // A fresh culture is built from the current culture's name, so the patterns below can
             // be set without changing the thread culture.
-            CultureInfo c1 = new CultureInfo(System.Threading.Thread.CurrentThread.CurrentCulture.Name);
-            c1.DateTimeFormat.ShortDatePattern = dateFormat.ShortDatePattern;
-            c1.DateTimeFormat.ShortTimePattern = dateFormat.ShortTimePattern;
+            CultureInfo culture = new CultureInfo(System.Threading.Thread.CurrentThread.CurrentCulture.Name);
+            culture.DateTimeFormat.ShortDatePattern = dateFormat.ShortDatePattern;
+            culture.DateTimeFormat.ShortTimePattern = dateFormat.ShortTimePattern;
 
             System.DateTime now = System.DateTime.Now;
 
             // The combo entry shows the current date and time in that entry's patterns.
-            return (now.ToString(c1.DateTimeFormat.ShortDatePattern) + " " + System.DateTime.Now.ToString(c1.DateTimeFormat.ShortTimePattern));
+            return (now.ToString(culture.DateTimeFormat.ShortDatePattern) + " " + System.DateTime.Now.ToString(culture.DateTimeFormat.ShortTimePattern));
         }
 
         #endregion
