@@ -213,7 +213,7 @@ namespace MiveDor
                 {
                     foreach (USBasicMeasurement m in measurements)
                     {
-                        Persistency.Model.USBasicMeas measurement = new Persistency.Model.USBasicMeas();
+                        USBasicMeas measurement = new USBasicMeas();
                         measurement.p_filter = m.filter;
                         // Both calibration timestamps are set to the export time, not taken from
                         // the generated measurement.

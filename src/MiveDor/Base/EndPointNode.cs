@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using Persistency.Model;
 
 namespace MiveDor.Base
 {
@@ -35,8 +36,7 @@ namespace MiveDor.Base
             m_parentId = parent.m_id;
             m_level = parent.m_level + 1;
             m_name = string.Format("{0}{1}", m_prefix_name, m_id);
-            // Key of the measurement nodes (SQLiteTreeNode.TreeNodeTypes.Measurement).
-            m_nodeKey = 2;
+            m_nodeKey = (int)SQLiteTreeNode.TreeNodeTypes.Measurement;
         }
     }
 }
